@@ -1,0 +1,70 @@
+/*
+ * Logs in through the shared browser and posts a message to the seller of a listing. FacebookLogin
+ * fills the login form and leaves its tab open after a fixed 5-second wait. sendMessage opens the
+ * listing, pauses 6 to 20 seconds, types into the seller message box and clicks Send, returning
+ * false if either element is missing.
+ */
+using PuppeteerSharp;
+using PuppeteerSharp.Input;
+using System;
+using System.Threading.Tasks;
+
+namespace AutoScrape
+{
+    class FacebookMessage
+    {
+        public  async Task<bool> FacebookLogin(string username, string password)
+        {
+            try
+            {
+                var page = await Singleton.browser.NewPageAsync();
+                await page.GoToAsync("https://facebook.com");
+
+                await page.TypeAsync("input#email", username);
+                await page.TypeAsync("input#pass", password);
+                await page.ClickAsync("button[name=\"login\"]");
+                System.Threading.Thread.Sleep(5000);
+
+
+                return true;
+            }
+            catch (Exception e)
+            {
+                return false;
+            }
+        }
+
+        private async Task PutTaskDelay()
+        {
+            Random rand = new Random();
+            // 5000 ms plus rand.Next(1000, 15000) gives a delay from 6000 to 19999 ms.
+            await Task.Delay(5000 + rand.Next(1000, 15000));
+        }
+
+        public async Task<bool> sendMessage(String message, Database.Car car)
+        {
+            // Opening and navigating run outside the try, so a navigation failure reaches the
+            // caller as an exception rather than returning false.
+            var page = await Singleton.browser.NewPageAsync();
+            await page.GoToAsync(car.url);
+            await PutTaskDelay();
+            try
+            {
+                await page.ClickAsync("textarea[aria-label='Send seller a message']");
+                page.TypeAsync("textarea[aria-label='Send seller a message']", message).Wait();
+                await page.ClickAsync("div[aria-label='Send']");
+                
+            }
+            catch(Exception e)
+            {
+                await page.CloseAsync();
+                return false;
+            }
+            await page.CloseAsync();
+
+
+
+            return true;
+        }
+    }
+}
