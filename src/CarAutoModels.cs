@@ -23,7 +23,7 @@ namespace AutoScrape
 		{
 			try
 			{
-				Uri url = new Uri("https://parseapi.back4app.com/classes/Car_Model_List?count=1&limit=10000");
+				Uri url = new Uri(Singleton.settings.modelsUrl);
 
 				string json = "";
 				// models.txt is a relative path, so the cache lives in the process's current

@@ -381,9 +381,9 @@ public class Database {
 		try {
 			Singleton.sLog("info", "GetCarModel", "get " + title);
 
-			string URL = "http://listings-service.example/api/cars/" + Uri.EscapeDataString(title);
-			if (Singleton.settings.region == "Toronto") URL = "http://listings-service.example/api/GetToronto/" + Uri.EscapeDataString(title);
-			if (Singleton.settings.region == "Ottawa") URL = "http://listings-service.example/api/GetOttawa/" + Uri.EscapeDataString(title);
+			string URL = Singleton.settings.listingsUrl + "/api/cars/" + Uri.EscapeDataString(title);
+			if (Singleton.settings.region == "Toronto") URL = Singleton.settings.listingsUrl + "/api/GetToronto/" + Uri.EscapeDataString(title);
+			if (Singleton.settings.region == "Ottawa") URL = Singleton.settings.listingsUrl + "/api/GetOttawa/" + Uri.EscapeDataString(title);
 			HttpWebRequest request;
 			request = (HttpWebRequest)WebRequest.Create(URL);
 			// Lets the server send a gzip or deflate body, which is unpacked before JSON parsing.
@@ -409,7 +409,7 @@ public class Database {
 	public void GetTitleCount(string title) {
 		try {
 			HttpWebRequest request;
-			request = (HttpWebRequest)WebRequest.Create("http://203.0.113.10/api/GetModelCount?title=" + Uri.EscapeDataString(title));
+			request = (HttpWebRequest)WebRequest.Create(Singleton.settings.priorityUrl + "/api/GetModelCount?title=" + Uri.EscapeDataString(title));
 			request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 			using (HttpWebResponse httpResponse = (HttpWebResponse)request.GetResponse())
 
@@ -431,8 +431,8 @@ public class Database {
 		try {
 			Singleton.sLog("info", "GetCarModel", "get " + id);
 
-			string URL = "http://listings-service.example/api/markasdealer?id=" + id;
-			if (Singleton.settings.region.ToLower() == "toronto") URL = "http://listings-service.example/api/markastorontodealer?id=" + id;
+			string URL = Singleton.settings.listingsUrl + "/api/markasdealer?id=" + id;
+			if (Singleton.settings.region.ToLower() == "toronto") URL = Singleton.settings.listingsUrl + "/api/markastorontodealer?id=" + id;
 			HttpWebRequest request;
 			request = (HttpWebRequest)WebRequest.Create(URL);
 			request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
@@ -525,7 +525,7 @@ public class Database {
 				c.description = car.description;
 
 				// The listing URL is built from the item id, not taken from the server record.
-				c.url = "https://www.facebook.com/marketplace/item/" + car.facebookid;
+				c.url = Singleton.settings.facebookUrl + "/marketplace/item/" + car.facebookid;
 				c.image = car.image;
 				c.status = car.status;
 				c.notified = car.notified;
@@ -547,7 +547,7 @@ public class Database {
 		List<string> carFound = new List<string>();
 
 		try {
-			string URL = "http://203.0.113.10/api/AddToPriority?model=" + Uri.EscapeDataString(title);
+			string URL = Singleton.settings.priorityUrl + "/api/AddToPriority?model=" + Uri.EscapeDataString(title);
 			HttpWebRequest request;
 			request = (HttpWebRequest)WebRequest.Create(URL);
 			request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
@@ -571,7 +571,7 @@ public class Database {
 		List<string> carFound = new List<string>();
 
 		try {
-			string URL = "http://203.0.113.10/api/SetPriority?model=" + Uri.EscapeDataString(title) + "&search=";
+			string URL = Singleton.settings.priorityUrl + "/api/SetPriority?model=" + Uri.EscapeDataString(title) + "&search=";
 			HttpWebRequest request;
 			request = (HttpWebRequest)WebRequest.Create(URL);
 			request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
@@ -596,9 +596,9 @@ public class Database {
 		try {
 			Singleton.sLog("info", "GetNewPrivate", "get new private listings");
 
-			string URL = "http://listings-service.example/api/NewPrivateCars";
-			if (Singleton.settings.region == "Toronto") URL = "http://listings-service.example/api/NewTorontoPrivateCars";
-			if (Singleton.settings.region == "Ottawa") URL = "http://listings-service.example/api/NewOttawaPrivateCars";
+			string URL = Singleton.settings.listingsUrl + "/api/NewPrivateCars";
+			if (Singleton.settings.region == "Toronto") URL = Singleton.settings.listingsUrl + "/api/NewTorontoPrivateCars";
+			if (Singleton.settings.region == "Ottawa") URL = Singleton.settings.listingsUrl + "/api/NewOttawaPrivateCars";
 			HttpWebRequest request;
 			request = (HttpWebRequest)WebRequest.Create(URL);
 			request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;

@@ -238,7 +238,7 @@ namespace AutoScrape
             try
             {
                 Singleton.logInfoDebug("Logging on to Facebook");
-                await page.GoToAsync("https://facebook.com");
+                await page.GoToAsync(Singleton.settings.facebookUrl);
 
                 await page.TypeAsync("input#email", username);
                 await page.TypeAsync("input#pass", password);
@@ -264,7 +264,7 @@ namespace AutoScrape
         public async Task<bool> GotoMarketplace()
         {
             var page = await Singleton.browser.NewPageAsync();
-            await page.GoToAsync("https://www.facebook.com/marketplace/item/1025367772570019");
+            await page.GoToAsync(Singleton.settings.facebookUrl + "/marketplace/item/1025367772570019");
             return true;
         }
 
@@ -279,7 +279,7 @@ namespace AutoScrape
             try
             {
                 Singleton.logInfoDebug("Checking facebook cookies");
-                await page.GoToAsync("https://facebook.com");
+                await page.GoToAsync(Singleton.settings.facebookUrl);
 
 
                 var headlessElements = await page.QuerySelectorAllAsync("button[class*=\"--slot-available\"]");
@@ -289,7 +289,7 @@ namespace AutoScrape
                     await e.ClickAsync();
                 }
 
-                var content = (string)await page.EvaluateExpressionAsync("document.body.innerHTML");
+                var content = await page.EvaluateExpressionAsync<string>("document.body.innerHTML");
 
                 await page.ClickAsync("button[name=\"Allow all cookies\"]");
                 System.Threading.Thread.Sleep(5000);
@@ -463,7 +463,7 @@ namespace AutoScrape
                 // The query asks for listings posted today, newest first, within the set radius;
                 // the text is "year term" URL-encoded after the region was already HTML-encoded by
                 // the caller.
-                string url = "https://www.facebook.com/marketplace/" + region + "/search?daysSinceListed=0&exact=false&radiusKM="+_searchRadius.ToString()+"&sortBy=creation_time_decend&query=" + System.Net.WebUtility.UrlEncode(year.ToString() + " " + searchTerm);
+                string url = Singleton.settings.facebookUrl + "/marketplace/" + region + "/search?daysSinceListed=0&exact=false&radiusKM="+_searchRadius.ToString()+"&sortBy=creation_time_decend&query=" + System.Net.WebUtility.UrlEncode(year.ToString() + " " + searchTerm);
 
                 await page.GoToAsync(url);
                 if (cancel || _bw.CancellationPending)
@@ -471,7 +471,7 @@ namespace AutoScrape
                     return true;
                 }
 
-                var content = (string)await page.EvaluateExpressionAsync("document.body.innerHTML");
+                var content = await page.EvaluateExpressionAsync<string>("document.body.innerHTML");
 
                 await ExtractLinks(content,year,SearchType,SearchTerm);
 
@@ -506,7 +506,7 @@ namespace AutoScrape
                 {
                     return;
                 }
-                var content = (string)await page.EvaluateExpressionAsync("document.body.innerHTML");
+                var content = await page.EvaluateExpressionAsync<string>("document.body.innerHTML");
 
                 
                 await ExtractLinks(content,0,SearchType,SearchTerm);
@@ -554,7 +554,7 @@ namespace AutoScrape
         {
             try
             {
-                HtmlDocument doc = new HtmlDocument();
+                HtmlAgilityPack.HtmlDocument doc = new HtmlAgilityPack.HtmlDocument();
                 doc.LoadHtml(html);
 
                 System.IO.File.WriteAllText(Singleton.cacheDir + "Find_" + ReplaceWhitespace(year.ToString()+" "+searchTerm,"_") + Guid.NewGuid().ToString() + ".html", html);
@@ -604,7 +604,7 @@ namespace AutoScrape
             try
             {
                 Database.Car c = new Database.Car();
-                c.url = "https://www.facebook.com" + link;
+                c.url = Singleton.settings.facebookUrl + link;
                 int result = 0;
 
                 lock (Database.visited)
@@ -1015,7 +1015,7 @@ namespace AutoScrape
                 System.IO.File.WriteAllText(Singleton.cacheDir + cpath, content);
 
                 Singleton.logInfoDebug("Scrape Saving: " + cpath + " to cache");
-                HtmlDocument doc = new HtmlDocument();
+                HtmlAgilityPack.HtmlDocument doc = new HtmlAgilityPack.HtmlDocument();
                 // Decoding entities first lets the literal JSON patterns below match.
                 content = System.Web.HttpUtility.HtmlDecode(content);
 

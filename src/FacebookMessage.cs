@@ -18,7 +18,7 @@ namespace AutoScrape
             try
             {
                 var page = await Singleton.browser.NewPageAsync();
-                await page.GoToAsync("https://facebook.com");
+                await page.GoToAsync(Singleton.settings.facebookUrl);
 
                 await page.TypeAsync("input#email", username);
                 await page.TypeAsync("input#pass", password);
