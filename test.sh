@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all DOTNET_NOLOGO=1 DOTNET_CLI_TELEMETRY_OPTOUT=1
-dotnet build tests/AutoScrape.Tests.csproj -nologo -v q -clp:ErrorsOnly
+dotnet build tests/AutoScrape.Tests.csproj -nologo -v q "-clp:ErrorsOnly;NoSummary"
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 set +e
 mono "$runner" tests/bin/Debug/net48/AutoScrape.Tests.dll -noshadow -parallel none | tee test-output.log | grep -v '^20[0-9][0-9]-'

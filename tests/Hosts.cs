@@ -46,13 +46,13 @@ namespace AutoScrape.Tests
 
 		public void StartBrowser()
 		{
-			if (Singleton.browser == null)
+			if (Singleton.browser == null || Singleton.browser.IsClosed)
 				Singleton.startBrowser();
 		}
 
 		public void Dispose()
 		{
-			if (Singleton.browser != null)
+			if (Singleton.browser != null && !Singleton.browser.IsClosed)
 				Singleton.browser.CloseAsync().Wait();
 			standIn.Stop();
 		}
