@@ -2,7 +2,8 @@
 # Starts AutoScrape against the stand-ins of stubs/: builds what changed, starts the stand-ins on
 # 127.0.0.1:${STANDIN_PORT:-8300}, writes a settings file that points every host setting at them
 # where there is none yet, and runs the program, under Xvfb when there is no display. The
-# stand-ins stop when the program ends.
+# program's data (settings, listings, log, models.txt) stays in run/ of this checkout, its
+# XDG_CONFIG_HOME. The stand-ins stop when the program ends.
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all DOTNET_NOLOGO=1 DOTNET_CLI_TELEMETRY_OPTOUT=1
@@ -20,7 +21,8 @@ for _ in $(seq 50); do
   sleep 0.2
 done
 
-settings="${XDG_CONFIG_HOME:-$HOME/.config}/Melvalor/settings.json"
+export XDG_CONFIG_HOME="$PWD/run"
+settings="$XDG_CONFIG_HOME/Melvalor/settings.json"
 if [ ! -f "$settings" ]; then
   mkdir -p "$(dirname "$settings")"
   cat > "$settings" <<JSON
@@ -28,8 +30,10 @@ if [ ! -f "$settings" ]; then
 JSON
 fi
 
+program="$PWD/src/bin/Debug/net48/AutoScrape.exe"
+cd "$XDG_CONFIG_HOME"
 if [ -n "${DISPLAY:-}" ]; then
-  mono src/bin/Debug/net48/AutoScrape.exe
+  mono "$program"
 else
-  xvfb-run -a -s "-screen 0 1366x768x24" mono src/bin/Debug/net48/AutoScrape.exe
+  xvfb-run -a -s "-screen 0 1366x768x24" mono "$program"
 fi
