@@ -60,6 +60,23 @@ namespace AutoScrape.Tests
 		}
 
 		[Fact]
+		public void StoppedScrapeOpensNoListing()
+		{
+			hosts.StartBrowser();
+			Database.found = new List<Database.Car>();
+			Database.visited = new List<string>();
+			FacebookAutoScraper scraper = new FacebookAutoScraper();
+			BackgroundWorker worker = new BackgroundWorker { WorkerSupportsCancellation = true };
+			worker.CancelAsync();
+			scraper.cancel = true;
+
+			Assert.True(Task.Run(() => scraper.startScrape(worker, new List<string> { "civic" }, "Toronto", "", 2000, false, 2019, 2019, 0, false)).Result);
+
+			Assert.Empty(Database.found);
+			Assert.Empty(Database.visited);
+		}
+
+		[Fact]
 		public void MessageReachesTheSellerOnlyAfterLogin()
 		{
 			hosts.StartBrowser();
