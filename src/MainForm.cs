@@ -39,7 +39,6 @@ namespace AutoScrape
 
 		private async void MainForm_Load(object sender, EventArgs e)
 		{
-			Singleton.settings = Settings.Load();
 			Settings s = Singleton.settings;
 			txtTerms.Text = Lines(s.searchTerms);
 			txtRegion.Text = s.region;

@@ -24,10 +24,10 @@ namespace StandIns
 		private string imageDir;
 		private Dictionary<string, string> sessions = new Dictionary<string, string>();
 
-		public Marketplace(string catalogueFile, string defaultImageDir)
+		public Marketplace(string catalogueFile)
 		{
 			catalogue = JObject.Parse(File.ReadAllText(catalogueFile));
-			imageDir = Path.GetDirectoryName(Path.GetFullPath(catalogueFile)) ?? defaultImageDir;
+			imageDir = Path.GetDirectoryName(Path.GetFullPath(catalogueFile));
 		}
 
 		public void Handle(HttpListenerContext context)

@@ -23,7 +23,7 @@ namespace StandIns
 		public StandIn(string catalogueFile, string modelsFile, string listingsFile)
 		{
 			string dir = AppDomain.CurrentDomain.BaseDirectory;
-			marketplace = new Marketplace(catalogueFile ?? Path.Combine(dir, "catalogue.json"), dir);
+			marketplace = new Marketplace(catalogueFile ?? Path.Combine(dir, "catalogue.json"));
 			listings = new Listings(listingsFile);
 			modelList = new ModelList(modelsFile ?? Path.Combine(dir, "models.json"));
 		}
