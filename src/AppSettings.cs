@@ -1,7 +1,7 @@
 /*
  * Stores one settings object of type T as JSON in a fixed file under the user's roaming
  * application data folder, and reads it back. The instance Save and the static Save both overwrite
- * that same file. Load falls back to a fresh T when the file is missing.
+ * that same file, creating its folder when missing. Load falls back to a fresh T when the file is missing.
  */
 using System;
 using System.IO;
@@ -17,6 +17,7 @@ namespace AutoScrape
 			lock (this)
 			{
 				System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
+				Directory.CreateDirectory(Path.GetDirectoryName(DEFAULT_FILENAME));
 				File.WriteAllText(DEFAULT_FILENAME, serializer.Serialize(this));
 			}
 		}
@@ -24,6 +25,7 @@ namespace AutoScrape
 		public static void Save(T pSettings)
 		{
 			System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
+			Directory.CreateDirectory(Path.GetDirectoryName(DEFAULT_FILENAME));
 			File.WriteAllText(DEFAULT_FILENAME, serializer.Serialize(pSettings));
 		}
 

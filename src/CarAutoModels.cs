@@ -2,8 +2,8 @@
  * Builds an in-memory list of car makes, models, body categories and years from a public dataset,
  * and answers lookups against it. The constructor reads the dataset from a local cache file,
  * downloading and caching it on first use, then appends fixed entries. Every lookup filters that
- * one list by case-insensitive make and returns distinct models or categories. CarModel holds the
- * listings found during a search.
+ * one list by case-insensitive make, and by year range where one is given, and returns distinct
+ * models or categories. CarModel holds the listings found during a search.
  */
 using System;
 using System.Collections.Generic;
@@ -93,7 +93,7 @@ namespace AutoScrape
 			int.TryParse(fromYear, out iFromYear);
 			int iToYear = 2100;
 			int.TryParse(toYear, out iToYear);
-			var list = carTypes.results.FindAll(x => (x.Make.ToLower() == make.ToLower())).Select(x => x.Category.ToLower()).ToList().Distinct().ToList();
+			var list = carTypes.results.FindAll(x => (x.Make.ToLower() == make.ToLower() && x.Year >= iFromYear && x.Year <= iToYear)).Select(x => x.Category.ToLower()).ToList().Distinct().ToList();
 			string output = String.Join(", ", list);
 			List<string> returnList = new List<string>();
 
@@ -143,7 +143,7 @@ namespace AutoScrape
 			int.TryParse(toYear, out iToYear);
 			// The category must contain carType as a substring, ignoring case; model names keep
 			// their dataset spelling.
-			var list = carTypes.results.FindAll(x => (x.Make.ToLower() == make.ToLower() && x.Category.ToLower().Contains(carType.ToLower()))).Select(x => x.Model).ToList().Distinct().ToList();
+			var list = carTypes.results.FindAll(x => (x.Make.ToLower() == make.ToLower() && x.Category.ToLower().Contains(carType.ToLower()) && x.Year >= iFromYear && x.Year <= iToYear)).Select(x => x.Model).ToList().Distinct().ToList();
 
 			return list;
 		}
@@ -162,7 +162,7 @@ namespace AutoScrape
 				make = "Mercedes-Benz";
 			if (make == "Rolls Royce")
 				make = "Rolls-Royce";
-			var list = carTypes.results.FindAll(x => (x.Make.ToLower() == make.ToLower())).Select(x => x.Model).ToList().Distinct().ToList();
+			var list = carTypes.results.FindAll(x => (x.Make.ToLower() == make.ToLower() && x.Year >= iFromYear && x.Year <= iToYear)).Select(x => x.Model).ToList().Distinct().ToList();
 
 
 			return list;

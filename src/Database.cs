@@ -183,8 +183,8 @@ public class Database {
 			if (!File.Exists(path))
 				return found;
 
-			FileStream f = new FileStream(path, FileMode.OpenOrCreate);
-			BinaryReader e = new BinaryReader(f, System.Text.Encoding.UTF8, false);
+			using FileStream f = new FileStream(path, FileMode.OpenOrCreate);
+			using BinaryReader e = new BinaryReader(f, System.Text.Encoding.UTF8, false);
 
 			// With a stored count of 0, loopTo is -1 and the loop does not run.
 			int loopTo = e.ReadInt32() - 1;
@@ -255,8 +255,8 @@ public class Database {
 			if (!File.Exists(path))
 				return found;
 
-			FileStream f = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Read, FileShare.Read);
-			BinaryReader e = new BinaryReader(f, System.Text.Encoding.UTF8, false);
+			using FileStream f = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Read, FileShare.Read);
+			using BinaryReader e = new BinaryReader(f, System.Text.Encoding.UTF8, false);
 
 			int loopTo = e.ReadInt32() - 1;
 			for (int i = 0; i <= loopTo; i++) {
@@ -319,8 +319,8 @@ public class Database {
 			if (!File.Exists(path))
 				return found;
 
-			FileStream f = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Read, FileShare.Read);
-			BinaryReader e = new BinaryReader(f, System.Text.Encoding.UTF8, false);
+			using FileStream f = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Read, FileShare.Read);
+			using BinaryReader e = new BinaryReader(f, System.Text.Encoding.UTF8, false);
 
 			// Record count written first by SaveFound.
 			int total = e.ReadInt32();

@@ -185,9 +185,9 @@ namespace AutoScrape
                 await startRandomScrape(selectedRegion);
 
                 // Cars queued by getCar because their photo failed are fetched again with the term
-                // and type they were stored with; retry.Count is read on every pass, so cars
-                // queued during this loop are also reached.
-                for(int i = 0; i<retry.Count; i++)
+                // and type they were stored with, once each; a car that fails again is queued
+                // again but not reached by this loop, so a photo that never loads cannot hold it.
+                for(int i = 0, queued = retry.Count; i<queued; i++)
                 {
                     Database.Car car = await getCar(retry[i].car, retry[i].searchType, retry[i].searchTerm);
 
@@ -364,14 +364,14 @@ namespace AutoScrape
 
                     int year=2025;
                     // Entries from LoadRandomTerms begin with a four-digit year, so "2018 civic"
-                    // gives year 2018 and Substring(4) gives " civic", which also selects the type
-                    // through carTypes.getTypes.
+                    // gives year 2018, Substring(4) gives " civic" and Substring(5) gives "civic",
+                    // which selects the type through carTypes.getTypes.
                     int.TryParse(searchTerm.Substring(0, 4), out year);
 
                     Singleton.logInfoDebug("Searching Facebook for " + RandomTerms[a] + " in " + region);
                     Random rnd = new Random();
                     Thread.Sleep(rnd.Next(3, maxDelay) * 1000);
-                    await getResult(year, RandomTerms[a].Substring(4), region, carTypes.getTypes(RandomTerms[a].Substring(4)));
+                    await getResult(year, RandomTerms[a].Substring(4), region, carTypes.getTypes(RandomTerms[a].Substring(5)));
 
                     if (_bw.CancellationPending)
                     {
@@ -457,6 +457,7 @@ namespace AutoScrape
             {
                 if (cancel || _bw.CancellationPending)
                 {
+                    await page.CloseAsync();
                     return true;
                 }
 
@@ -468,12 +469,13 @@ namespace AutoScrape
                 await page.GoToAsync(url);
                 if (cancel || _bw.CancellationPending)
                 {
+                    await page.CloseAsync();
                     return true;
                 }
 
                 var content = await page.EvaluateExpressionAsync<string>("document.body.innerHTML");
 
-                await ExtractLinks(content,year,SearchType,SearchTerm);
+                await ExtractLinks(content,year,searchType,SearchTerm);
 
                 await page.CloseAsync();
             }
@@ -645,6 +647,7 @@ namespace AutoScrape
             }
             catch(Exception e)
             {
+                Singleton.logError("Facebook addItem error " + e.Message + " " + link);
                 return false;
             }
 
@@ -820,10 +823,10 @@ namespace AutoScrape
             {
                 string path = Singleton.appDir + id + ".bmp";
 
-                WebClient client = new WebClient();
-                Stream s = new MemoryStream(client.DownloadData(url));
+                using WebClient client = new WebClient();
+                using Stream s = new MemoryStream(client.DownloadData(url));
 
-                Image image = Image.FromStream(s);
+                using Image image = Image.FromStream(s);
 
                 image.Save(path);
 
@@ -1165,7 +1168,7 @@ namespace AutoScrape
                 }
                 else if (content.Contains("minutes ago"))
                 {
-                    c.facebookFound = DateTime.Now.AddHours(-ExtractTime(content, "minutes ago"));
+                    c.facebookFound = DateTime.Now.AddMinutes(-ExtractTime(content, "minutes ago"));
                 }
                 else if (content.Contains("weeks ago"))
                 {
@@ -1200,9 +1203,9 @@ namespace AutoScrape
                     c.image = output.First();
                     if (getImage(c.image, c.id, cpath,_upload) == false)
                     {
-                        // The retry entry keeps the normalised search term and the SearchType
-                        // field so startScrape can call getCar again with them.
-                        retry.Add(new Database.SearchCar(c, searchTerm,SearchType));
+                        // The retry entry keeps the normalised search term and the search type
+                        // so startScrape can call getCar again with them.
+                        retry.Add(new Database.SearchCar(c, searchTerm,searchType));
                         await page.CloseAsync();
                         Singleton.logError("Scrape Error: Image could not be saved " + cpath);
                         return null;

@@ -43,10 +43,18 @@ namespace AutoScrape
 
         public async Task<bool> sendMessage(String message, Database.Car car)
         {
-            // Opening and navigating run outside the try, so a navigation failure reaches the
-            // caller as an exception rather than returning false.
+            // Opening and navigating run outside the try, so a navigation failure closes the tab
+            // and reaches the caller as an exception rather than returning false.
             var page = await Singleton.browser.NewPageAsync();
-            await page.GoToAsync(car.url);
+            try
+            {
+                await page.GoToAsync(car.url);
+            }
+            catch
+            {
+                await page.CloseAsync();
+                throw;
+            }
             await PutTaskDelay();
             try
             {

@@ -30,15 +30,19 @@ namespace AutoScrape.Tests
 			Database.found = new List<Database.Car>();
 			Database.visited = new List<string>();
 			Singleton.settings.rank1 = new List<string> { "one owner" };
+			File.Delete("models.txt");
 			FacebookAutoScraper scraper = new FacebookAutoScraper();
+			BackgroundWorker worker = new BackgroundWorker { WorkerSupportsCancellation = true };
 			try
 			{
-				bool done = Task.Run(() => scraper.startScrape(new BackgroundWorker { WorkerSupportsCancellation = true }, new List<string> { "civic" }, "Toronto", "", 2000, false, 2019, 2019, 0, true)).Result;
+				Task<bool> scrape = Task.Run(() => scraper.startScrape(worker, new List<string> { "honda civic" }, "Toronto", "", 2000, false, 2019, 2019, 0, true));
 
-				Assert.True(done);
+				Assert.True(scrape.Wait(TimeSpan.FromMinutes(3)), "a listing whose photo never loads keeps the scrape retrying");
+				Assert.True(scrape.Result);
 			}
 			finally
 			{
+				worker.CancelAsync();
 				Singleton.settings.rank1 = new List<string>();
 			}
 			Database.Car car = Assert.Single(Database.found);
@@ -48,10 +52,12 @@ namespace AutoScrape.Tests
 			Assert.Equal(12500, car.price);
 			Assert.Equal(45000, car.mileage);
 			Assert.Equal("Toronto, ON", car.city);
+			Assert.Equal("sedan, coupe", car.type);
 			Assert.Equal(3 + 10, car.rank);
-			Assert.True(DateTime.Now.AddDays(-3) - car.facebookFound < TimeSpan.FromMinutes(5));
+			Assert.True((DateTime.Now.AddMinutes(-40) - car.facebookFound).Duration() < TimeSpan.FromMinutes(5));
 			Assert.True(File.Exists(Singleton.appDir + "1001.bmp"));
-			Assert.Equal(4, Database.visited.Count);
+			Assert.Equal(5, Database.visited.Count);
+			Assert.Equal(new[] { "sedan, coupe", "sedan, coupe" }, scraper.retry.Select(r => r.searchType));
 			JObject uploaded = Assert.Single(hosts.standIn.listings.cars);
 			Assert.Equal("1001", (string)uploaded["facebookid"]);
 			Assert.Equal("toronto", (string)uploaded["partition"]);
@@ -153,11 +159,11 @@ namespace AutoScrape.Tests
 			Assert.Equal(new[] { "Sedan", "Coupe", "Suv" }, models.getTypes("Honda", "2015", "2025"));
 			Assert.Equal("sedan, coupe", models.getTypes("Honda Civic"));
 			Assert.Equal("suv", models.getTypes("tesla model y"));
-			Assert.Equal(new[] { "Civic", "Accord" }, models.getModels("honda", "Sedan", "", ""));
-			Assert.Equal(new[] { "C-Class", "GLC" }, models.getAllModels("Mercedes_Benz", "", ""));
+			Assert.Equal(new[] { "Civic", "Accord" }, models.getModels("honda", "Sedan", "2015", "2025"));
+			Assert.Equal(new[] { "C-Class", "GLC" }, models.getAllModels("Mercedes_Benz", "2015", "2025"));
 
 			File.WriteAllText("models.txt", "{\"results\":[{\"Make\":\"Kia\",\"Model\":\"Soul\",\"Category\":\"Hatchback\",\"Year\":2020}]}");
-			Assert.Equal(new[] { "Soul" }, new CarAutoModels().getAllModels("kia", "", ""));
+			Assert.Equal(new[] { "Soul" }, new CarAutoModels().getAllModels("kia", "2015", "2025"));
 		}
 	}
 }

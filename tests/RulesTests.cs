@@ -74,6 +74,8 @@ namespace AutoScrape.Tests
 			Assert.Equal("new", loaded[0].stage);
 			Assert.Null(loaded[0].note);
 			Assert.Equal(new[] { "http://x/marketplace/item/77" }, Database.visited);
+			Database.SaveFound(loaded, dir);
+			Assert.Equal("", Database.LoadFound(dir)[0].note);
 		}
 
 		[Fact]
@@ -187,9 +189,20 @@ namespace AutoScrape.Tests
 			saved.region = "Ottawa";
 			saved.rank2 = new List<string> { "sunroof" };
 			saved.clearDays = 12;
-			saved.Save();
-
-			Settings loaded = Settings.Load();
+			string moved = Singleton.appDir.TrimEnd(Path.DirectorySeparatorChar) + "-moved";
+			Directory.Move(Singleton.appDir, moved);
+			Settings loaded;
+			try
+			{
+				saved.Save();
+				loaded = Settings.Load();
+			}
+			finally
+			{
+				if (Directory.Exists(Singleton.appDir))
+					Directory.Delete(Singleton.appDir, true);
+				Directory.Move(moved, Singleton.appDir);
+			}
 
 			Assert.Equal("Ottawa", loaded.region);
 			Assert.Equal(new[] { "sunroof" }, loaded.rank2);
