@@ -43,8 +43,8 @@ namespace AutoScrape
 
         public async Task<bool> sendMessage(String message, Database.Car car)
         {
-            // Opening and navigating run outside the try, so a navigation failure closes the tab
-            // and reaches the caller as an exception rather than returning false.
+            // Navigating runs outside the main try, so a navigation failure closes the tab and
+            // reaches the caller as an exception rather than returning false.
             var page = await Singleton.browser.NewPageAsync();
             try
             {
