@@ -1,7 +1,8 @@
 /*
  * Stores one settings object of type T as JSON in a fixed file under the user's roaming
  * application data folder, and reads it back. The instance Save and the static Save both overwrite
- * that same file, creating its folder when missing. Load falls back to a fresh T when the file is missing.
+ * that same file, creating its folder when missing. Load falls back to a fresh T when the file is
+ * missing.
  */
 using System;
 using System.IO;
