@@ -25,6 +25,11 @@ namespace AutoScrape.Tests
 			Database.SaveHistory(Singleton.appDir);
 			Database.SaveFound(new List<Database.Car> { new Database.Car { id = "5001", title = "2019 Honda Civic LX", city = "Toronto, ON", dateFound = now }, new Database.Car { id = "5002", title = "2012 Mazda 3", city = "Toronto, ON", dateFound = now.AddDays(-40) } }, Singleton.appDir);
 			Exception error = null;
+			// The window starts its own Chromium: one left open by another test would let the edit
+			// and close run before it, and the window's browser would then outlive the close.
+			if (Singleton.browser != null && !Singleton.browser.IsClosed)
+				Singleton.browser.CloseAsync().Wait();
+			Singleton.browser = null;
 
 			Thread ui = new Thread(() =>
 			{
