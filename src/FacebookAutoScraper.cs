@@ -1,5 +1,5 @@
 /*
- * Drives a shared headless browser through marketplace searches and turns each listing page into a
+ * Drives the shared browser through marketplace searches and turns each listing page into a
  * Database.Car. startScrape rotates the term list so the last-used term comes first, then
  * LoadRandomTerms crosses it with every year in the range into a shuffled RandomTerms list.
  * startRandomScrape feeds each entry to getResult, which loads a results page and hands its HTML

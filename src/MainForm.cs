@@ -1,6 +1,6 @@
 /*
  * The main window: the search, rank and account fields that fill Singleton.settings, the grid of
- * Database.found whose status, stage and note the user edits, and one button per job. Browser and
+ * Database.found whose status, stage and note the user edits, and one button per task. Browser and
  * backend calls run off the UI thread; the scrape runs in the BackgroundWorker.
  */
 using System;
