@@ -686,30 +686,30 @@ namespace AutoScrape
                 string content = html.Replace("\"", "");
                                 content = html.Replace(",", "");
                 IEnumerable<int> indexes = AllIndexesOf(content, key);
-                double g = 0;
+                double number = 0;
 
-                foreach (int index1 in indexes)
+                foreach (int index in indexes)
                 {
-                    if (index1 > -1)
+                    if (index > -1)
                     {
                         string num = "";
-                        for (int a = index1 + key.Length; a < index1 + key.Length + 25; a++)
+                        for (int a = index + key.Length; a < index + key.Length + 25; a++)
                         {
                             if (Char.IsNumber(content[a]))
                             {
                                 num += content[a].ToString();
                             }
                         }
-                        g = double.Parse(num, CultureInfo.InvariantCulture);
-                        if (g > 0)
+                        number = double.Parse(num, CultureInfo.InvariantCulture);
+                        if (number > 0)
                         {
-                            return g;
+                            return number;
                         }
                     }
 
                 }
 
-                return g;
+                return number;
             }
             catch (Exception e)
             {
@@ -754,21 +754,20 @@ namespace AutoScrape
         {
             try
             {
-                string content = html;
-                int index1 = content.IndexOf(key);
-                if (index1 > -1)
+                int index = html.IndexOf(key);
+                if (index > -1)
                 {
-                    string price = "";
-                    for (int a = index1 + key.Length; a < content.Length; a++)
+                    string text = "";
+                    for (int a = index + key.Length; a < html.Length; a++)
                     {
-                        if (content[a] == end[0] && content[a + 1] == end[1])
+                        if (html[a] == end[0] && html[a + 1] == end[1])
                         {
                             break;
                         }
 
-                        price += content[a].ToString();
+                        text += html[a].ToString();
                     }
-                    return price;
+                    return text;
                 }
             }
             catch (Exception e)
@@ -787,21 +786,20 @@ namespace AutoScrape
         {
             try
             {
-                string content = html;
-                int index1 = content.IndexOf(key);
-                if (index1 > -1)
+                int index = html.IndexOf(key);
+                if (index > -1)
                 {
-                    string price = "";
-                    for (int a = index1 + key.Length; a < content.Length; a++)
+                    string text = "";
+                    for (int a = index + key.Length; a < html.Length; a++)
                     {
-                        if (content[a] == '"')
+                        if (html[a] == '"')
                         {
                             break;
                         }
 
-                        price += content[a].ToString();
+                        text += html[a].ToString();
                     }
-                    return price;
+                    return text;
                 }
             }
             catch (Exception e)
@@ -866,9 +864,7 @@ namespace AutoScrape
                         string[] array = Singleton.settings.rank1[a].Split(',');
                         for (int i = 0; i < array.Length; i++)
                         {
-                            string j = array[i];
-
-                            if (description.ToLower().Contains(j.ToLower()))
+                            if (description.ToLower().Contains(array[i].ToLower()))
                             {
                                 rank += 3;
                                 break;
@@ -890,9 +886,7 @@ namespace AutoScrape
                         string[] array = Singleton.settings.rank2[a].Split(',');
                         for (int i = 0; i < array.Length; i++)
                         {
-                            string j = array[i];
-
-                            if (description.ToLower().Contains(j.ToLower()))
+                            if (description.ToLower().Contains(array[i].ToLower()))
                             {
                                 rank += 2;
                                 break;
@@ -914,9 +908,7 @@ namespace AutoScrape
                         string[] array = Singleton.settings.rank3[a].Split(',');
                         for (int i = 0; i < array.Length; i++)
                         {
-                            string j = array[i];
-
-                            if (description.ToLower().Contains(j.ToLower()))
+                            if (description.ToLower().Contains(array[i].ToLower()))
                             {
                                 rank += 1;
                                 break;
@@ -975,10 +967,10 @@ namespace AutoScrape
                 num = html[i].ToString() + num;
                 i--;
             }
-            int g = 0;
-            if (int.TryParse(num, out g))
+            int number = 0;
+            if (int.TryParse(num, out number))
             {
-                return g;
+                return number;
             }
             return 0;
 
@@ -1040,12 +1032,12 @@ namespace AutoScrape
                 // Description comes from both the listing JSON and the meta description tag, and
                 // the longer one wins.
                 c.description = ExtractText(content, "_description\":{\"text\":\"", "\"}");
-                string d1 = ExtractText(content, "name=\"description\" content=\"", "\">");
+                string metaDescription = ExtractText(content, "name=\"description\" content=\"", "\">");
 
 
-                if (d1.Length > c.description.Length)
+                if (metaDescription.Length > c.description.Length)
                 {
-                    c.description = d1;
+                    c.description = metaDescription;
                 }
 
                 if (string.IsNullOrEmpty(c.description))
