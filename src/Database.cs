@@ -54,10 +54,10 @@ public class Database {
 	/// </summary>
 	public static void SaveFound(List<Car> found, string directory) {
 
-		List<Car> found2;
+		List<Car> snapshot;
 
 		lock (found) {
-			found2 = new List<Car>(found);
+			snapshot = new List<Car>(found);
 		}
 
 		// The directory is joined by plain concatenation, so it must already end with a path
@@ -67,10 +67,10 @@ public class Database {
 
 		// The count comes first so the loaders know how many car records follow before the visited
 		// section begins.
-		e.Write(found2.Count);
-		for (int i = 0; i < found2.Count; i++) {
+		e.Write(snapshot.Count);
+		for (int i = 0; i < snapshot.Count; i++) {
 
-			Database.Car c = found2[i];
+			Database.Car c = snapshot[i];
 
 			// Dates are stored as raw ticks, so DateTime.Kind is not kept and reloaded values are
 			// Unspecified.
@@ -384,8 +384,7 @@ public class Database {
 			string URL = Singleton.settings.listingsUrl + "/api/cars/" + Uri.EscapeDataString(title);
 			if (Singleton.settings.region == "Toronto") URL = Singleton.settings.listingsUrl + "/api/GetToronto/" + Uri.EscapeDataString(title);
 			if (Singleton.settings.region == "Ottawa") URL = Singleton.settings.listingsUrl + "/api/GetOttawa/" + Uri.EscapeDataString(title);
-			HttpWebRequest request;
-			request = (HttpWebRequest)WebRequest.Create(URL);
+			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(URL);
 			// Lets the server send a gzip or deflate body, which is unpacked before JSON parsing.
 			request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 			using (HttpWebResponse httpResponse = (HttpWebResponse)request.GetResponse())
@@ -408,8 +407,7 @@ public class Database {
 	/// </summary>
 	public void GetTitleCount(string title) {
 		try {
-			HttpWebRequest request;
-			request = (HttpWebRequest)WebRequest.Create(Singleton.settings.priorityUrl + "/api/GetModelCount?title=" + Uri.EscapeDataString(title));
+			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Singleton.settings.priorityUrl + "/api/GetModelCount?title=" + Uri.EscapeDataString(title));
 			request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 			using (HttpWebResponse httpResponse = (HttpWebResponse)request.GetResponse())
 
@@ -433,8 +431,7 @@ public class Database {
 
 			string URL = Singleton.settings.listingsUrl + "/api/markasdealer?id=" + id;
 			if (Singleton.settings.region.ToLower() == "toronto") URL = Singleton.settings.listingsUrl + "/api/markastorontodealer?id=" + id;
-			HttpWebRequest request;
-			request = (HttpWebRequest)WebRequest.Create(URL);
+			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(URL);
 			request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 			using (HttpWebResponse httpResponse = (HttpWebResponse)request.GetResponse())
 
@@ -548,8 +545,7 @@ public class Database {
 
 		try {
 			string URL = Singleton.settings.priorityUrl + "/api/AddToPriority?model=" + Uri.EscapeDataString(title);
-			HttpWebRequest request;
-			request = (HttpWebRequest)WebRequest.Create(URL);
+			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(URL);
 			request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 			using (HttpWebResponse httpResponse = (HttpWebResponse)request.GetResponse())
 
@@ -572,8 +568,7 @@ public class Database {
 
 		try {
 			string URL = Singleton.settings.priorityUrl + "/api/SetPriority?model=" + Uri.EscapeDataString(title) + "&search=";
-			HttpWebRequest request;
-			request = (HttpWebRequest)WebRequest.Create(URL);
+			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(URL);
 			request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 			using (HttpWebResponse httpResponse = (HttpWebResponse)request.GetResponse())
 
@@ -599,8 +594,7 @@ public class Database {
 			string URL = Singleton.settings.listingsUrl + "/api/NewPrivateCars";
 			if (Singleton.settings.region == "Toronto") URL = Singleton.settings.listingsUrl + "/api/NewTorontoPrivateCars";
 			if (Singleton.settings.region == "Ottawa") URL = Singleton.settings.listingsUrl + "/api/NewOttawaPrivateCars";
-			HttpWebRequest request;
-			request = (HttpWebRequest)WebRequest.Create(URL);
+			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(URL);
 			request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
 			using (HttpWebResponse httpResponse = (HttpWebResponse)request.GetResponse())
 
