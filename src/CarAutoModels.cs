@@ -16,7 +16,7 @@ namespace AutoScrape
 {
 	class CarAutoModels
 	{
-		public AutoScrape.CarTypes carTypes;
+		public CarTypes carTypes;
 
 		// Load the car models into a list for facebook marketplace.
 		public CarAutoModels()
@@ -82,9 +82,8 @@ namespace AutoScrape
 		/// </summary>
 		public string getTypes(string model)
 		{
-			var list = carTypes.results.FindAll(x => (x.Make.ToLower() +" " +x.Model.ToLower()) == model.ToLower()).Select(x=>x.Category.ToLower()).ToList().Distinct().ToList();
-			string output = String.Join(", ", list);
-			return output;
+			var list = carTypes.results.FindAll(x => (x.Make.ToLower() +" " +x.Model.ToLower()) == model.ToLower()).Select(x=>x.Category.ToLower()).Distinct().ToList();
+			return String.Join(", ", list);
 		}
 
 		public List<string> getTypes(string make, string fromYear, string toYear)
@@ -93,7 +92,7 @@ namespace AutoScrape
 			int.TryParse(fromYear, out iFromYear);
 			int iToYear = 2100;
 			int.TryParse(toYear, out iToYear);
-			var list = carTypes.results.FindAll(x => (x.Make.ToLower() == make.ToLower() && x.Year >= iFromYear && x.Year <= iToYear)).Select(x => x.Category.ToLower()).ToList().Distinct().ToList();
+			var list = carTypes.results.FindAll(x => (x.Make.ToLower() == make.ToLower() && x.Year >= iFromYear && x.Year <= iToYear)).Select(x => x.Category.ToLower()).Distinct().ToList();
 			string output = String.Join(", ", list);
 			List<string> returnList = new List<string>();
 
@@ -143,7 +142,7 @@ namespace AutoScrape
 			int.TryParse(toYear, out iToYear);
 			// The category must contain carType as a substring, ignoring case; model names keep
 			// their dataset spelling.
-			var list = carTypes.results.FindAll(x => (x.Make.ToLower() == make.ToLower() && x.Category.ToLower().Contains(carType.ToLower()) && x.Year >= iFromYear && x.Year <= iToYear)).Select(x => x.Model).ToList().Distinct().ToList();
+			var list = carTypes.results.FindAll(x => (x.Make.ToLower() == make.ToLower() && x.Category.ToLower().Contains(carType.ToLower()) && x.Year >= iFromYear && x.Year <= iToYear)).Select(x => x.Model).Distinct().ToList();
 
 			return list;
 		}
@@ -162,7 +161,7 @@ namespace AutoScrape
 				make = "Mercedes-Benz";
 			if (make == "Rolls Royce")
 				make = "Rolls-Royce";
-			var list = carTypes.results.FindAll(x => (x.Make.ToLower() == make.ToLower() && x.Year >= iFromYear && x.Year <= iToYear)).Select(x => x.Model).ToList().Distinct().ToList();
+			var list = carTypes.results.FindAll(x => (x.Make.ToLower() == make.ToLower() && x.Year >= iFromYear && x.Year <= iToYear)).Select(x => x.Model).Distinct().ToList();
 
 
 			return list;
