@@ -210,7 +210,7 @@ public class Database {
 	}
 
 	/// <summary>
-	/// Cars are pruned by toOld, which takes its cutoff from MainForm.clearDays(); days is only
+	/// Cars are pruned by tooOld, which takes its cutoff from MainForm.clearDays(); days is only
 	/// used for the file sweep and the log line. Cars with status "w" are kept whatever their age.
 	/// </summary>
 	public static bool ClearDatabase(int days) {
@@ -219,7 +219,7 @@ public class Database {
 		// The index moves on only when nothing is removed, because RemoveAt shifts the next car
 		// into slot i.
 		while (i < found.Count) {
-			if (toOld(found[i].dateFound) && found[i].status != "w") {
+			if (tooOld(found[i].dateFound) && found[i].status != "w") {
 				found.RemoveAt(i);
 			} else {
 				i += 1;
@@ -462,7 +462,7 @@ public class Database {
 	/// clearDays 7, a car found 8 days ago is too old, and one found exactly at the cutoff also
 	/// counts as too old.
 	/// </summary>
-	public static bool toOld(DateTime foundDate) {
+	public static bool tooOld(DateTime foundDate) {
 
 		DateTime dateTime = DateTime.Now;
 
@@ -502,7 +502,7 @@ public class Database {
 	/// </summary>
 	public static void LoadCarsFromServer(FacebookAutoScraper f, List<CarModel> server) {
 		foreach (CarModel car in server) {
-			if (inDatabase(car.facebookid) == false && !toOld(car.dateFound) && inRegion(car.city)) {
+			if (inDatabase(car.facebookid) == false && !tooOld(car.dateFound) && inRegion(car.city)) {
 				Database.Car c = new Database.Car();
 
 				c.facebookFound = car.facebookFound;
