@@ -28,7 +28,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Web;
-using AutoScrape;
 
 namespace AutoScrape
 {
