@@ -43,16 +43,11 @@ namespace Autoscrape
 		[JsonProperty(PropertyName = "phoneNumber")]
 		public string PhoneNumber { get; set; }
 
-		/// <summary>
-		/// The C# names and the JSON keys are spelled differently here and in SmsNotificaiton.
-		/// Stored data uses emailNotification and smsNotification, so renaming these properties
-		/// leaves the JSON unchanged.
-		/// </summary>
 		[JsonProperty(PropertyName = "emailNotification")]
-		public bool EmailNotificaiton { get; set; }
+		public bool EmailNotification { get; set; }
 
 		[JsonProperty(PropertyName = "smsNotification")]
-		public bool SmsNotificaiton { get; set; }
+		public bool SmsNotification { get; set; }
 
 		[JsonProperty(PropertyName = "active")]
 		public bool Active { get; set; }
