@@ -326,12 +326,12 @@ namespace AutoScrape
                     return true;
                 }
 
-                for (int year = 0; year < RandomTerms.Count; year++)
+                for (int index = 0; index < RandomTerms.Count; index++)
                 {
-                    lastYear = year;
+                    lastYear = index;
 
 
-                    await getResult(year, RandomTerms[year], region, "");
+                    await getResult(index, RandomTerms[index], region, "");
                 }
 
                 if (_bw.CancellationPending)
